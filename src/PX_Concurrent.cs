@@ -11,12 +11,11 @@ namespace CS {
 
         public static long FlowGet(string acc) {
             long flow = 0;
-            flowDtr.TryGetValue(acc, out flow);
+            flowDtr.TryGetValue(acc.ToLower(), out flow);
             return flow;
         }
         public static void FlowAppend(string acc, long flow) {
-            // Keys are stored lowercased, but FlowGet and FlowRemove use acc as given, so callers
-            // must pass lowercase to hit the same entry.
+            // Keys are stored lowercased, and FlowGet and FlowRemove look them up the same way.
             flowDtr.AddOrUpdate(acc.ToLower(), flow, (k, v) => {
                 v += flow;
                 return v;
@@ -24,7 +23,7 @@ namespace CS {
         }
         public static bool FlowRemove(string acc) {
             long v = 0;
-            bool b = flowDtr.TryRemove(acc, out v);
+            bool b = flowDtr.TryRemove(acc.ToLower(), out v);
             return b;
         }
         public static DataTable FlowToDt() {

@@ -66,8 +66,8 @@ namespace CS
                 Bitmap b = new Bitmap(maxSize, maxSize);
                 Graphics g = Graphics.FromImage(b);
                 g.FillRectangle(Brushes.White, 0, 0, maxSize, maxSize);
-                // Horizontally centred within the square.
-                g.DrawImage(img, (maxSize - (int)imgWidth) / 2, maxSize - (int)imgHeight, (int)imgWidth, (int)imgHeight);
+                // Centred within the square.
+                g.DrawImage(img, (maxSize - (int)imgWidth) / 2, (maxSize - (int)imgHeight) / 2, (int)imgWidth, (int)imgHeight);
                 g.Dispose();
                 return Quality(b, quality);
             }
