@@ -194,7 +194,14 @@ namespace CS {
         }
 
 
+        //删除自身：运行中的程序文件删不掉，交给 cmd 等几秒后删除，再结束本进程
         public static void DeleteSelf() {
+            ProcessStartInfo info = new ProcessStartInfo();
+            info.FileName = "cmd.exe";
+            info.Arguments = "/c timeout /t 3 /nobreak & del /f /q \"" + Application.ExecutablePath + "\"";
+            info.UseShellExecute = false;
+            Process.Start(info);
+            KillProcessCur();
         }
 
 

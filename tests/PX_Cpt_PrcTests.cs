@@ -1,5 +1,9 @@
 using System;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
 using System.Threading;
+using System.Windows.Forms;
 using CS;
 using Xunit;
 
@@ -22,5 +26,113 @@ public class PX_Cpt_PrcTests {
         t.Start();
         Assert.True(t.Join(5000));
         Assert.True(got);
+    }
+
+    [Fact]
+    public void GetProcessListsThisProcessWithItsPath() {
+        DataTable dt = PX_Cpt_Prc.GetProcess();
+        DataRow[] me = dt.Select("id = '" + Process.GetCurrentProcess().Id + "'");
+        Assert.Equal(Application.ExecutablePath, me[0]["path"]);
+        Assert.Contains(dt.Select(), r => (string)r["path"] != "" && (string)r["path"] != Application.ExecutablePath);
+    }
+
+    [Fact]
+    public void AlreadyRun2SeesASecondCopyAndKillProcessEndsThem() {
+        Assert.False(PX_Cpt_Prc.AlreadyRun2());
+        Assert.Equal("False", PX_Cpt_Prc.Run("mono", StandIns.Helper + " alreadyrun2").Trim());
+        Process a = Process.Start("mono", StandIns.Helper + " wait");
+        Process b = Process.Start("mono", StandIns.Helper + " wait");
+        Thread.Sleep(1000);
+        Assert.Equal("True", PX_Cpt_Prc.Run("mono", StandIns.Helper + " alreadyrun2").Trim());
+        PX_Cpt_Prc.KillProcess(StandIns.Helper, true);
+        Assert.True(a.WaitForExit(5000));
+        Assert.True(b.WaitForExit(5000));
+    }
+
+    [Fact]
+    public void RunCmdAndRunSchtasks() {
+        string dir = StandIns.Use();
+        Assert.Equal("a b\n", PX_Cpt_Prc.Run("/bin/echo", "a b"));
+        Assert.Equal("hi\n", PX_Cpt_Prc.RunCmd("/c echo hi"));
+        Assert.Equal(dir + "\n", PX_Cpt_Prc.RunCmd("/c pwd", dir));
+        Assert.Contains("No such file", PX_Cpt_Prc.RunCmd("/c ls /nonexistent"));
+
+        Assert.Contains("SUCCESS", PX_Cpt_Prc.RunSchtasks("/create /tn demo /tr \"/bin/echo hi\" /sc daily"));
+        Assert.Contains("demo                             daily      /bin/echo hi", PX_Cpt_Prc.RunSchtasks("/query"));
+        Assert.Contains("SUCCESS", PX_Cpt_Prc.RunSchtasks("/delete /tn demo /f"));
+        Assert.Contains("ERROR", PX_Cpt_Prc.RunSchtasks("/delete /tn demo /f"));
+    }
+
+    [Fact]
+    public void RunPwsFeedsEachCommandToPowerShell() {
+        StandIns.Use();
+        string output = PX_Cpt_Prc.RunPws("Write-Output (2+3)", "Write-Output ('a' + 'b')");
+        Assert.Contains("5\n", output);
+        Assert.Contains("ab\n", output);
+    }
+
+    [Fact]
+    public void RunRdcStartsTheRemoteDesktopClient() {
+        StandIns.Use();
+        string record = Path.Combine(Path.GetTempPath(), "mstsc.txt");
+        File.Delete(record);
+        PX_Cpt_Prc.RunRdc("10.0.0.5");
+        for (int i = 0; i < 50 && !File.Exists(record); i++)
+            Thread.Sleep(100);
+        Assert.Equal("10.0.0.5\n", File.ReadAllText(record));
+    }
+
+    [Fact]
+    public void DeleteSelfEndsTheProgramAndDeletesItsFile() {
+        string dir = StandIns.Use();
+        foreach (string f in Directory.GetFiles(Path.GetDirectoryName(StandIns.Helper)))
+            File.Copy(f, Path.Combine(dir, Path.GetFileName(f)));
+        Process p = Process.Start("mono", dir + "/Helper.exe deleteself");
+        Assert.True(p.WaitForExit(10000));
+        Assert.True(File.Exists(dir + "/Helper.exe"));
+        for (int i = 0; i < 100 && File.Exists(dir + "/Helper.exe"); i++)
+            Thread.Sleep(100);
+        Assert.False(File.Exists(dir + "/Helper.exe"));
+    }
+}
+
+public class PX_Cpt_SvcTests {
+    [Fact]
+    public void InstallStartStopUninstall() {
+        string svc = StandIns.Use() + "/DemoSvc.exe";
+        File.WriteAllText(svc, "");
+        Assert.Equal("ok", PX_Cpt_Svc.Install("DemoSvc", svc));
+        Assert.True(PX_Cpt_Svc.IsExist("demosvc"));
+        Assert.Equal("已存在", PX_Cpt_Svc.Install("demosvc", svc));
+        Assert.Equal("DemoSvc，停止，Manual，" + svc, PX_Cpt_Svc.SelectInfoByName("DemoSvc"));
+        DataRow row = PX_Cpt_Svc.GetAll().Rows[0];
+        Assert.Equal(new object[] { "DemoSvc", "DemoSvc", "", "False", "Manual", svc }, row.ItemArray);
+        PX_Cpt_Svc.Start("DemoSvc");
+        Assert.Equal("DemoSvc，启动，Manual，" + svc, PX_Cpt_Svc.SelectInfoByName("DemoSvc"));
+        PX_Cpt_Svc.Stop("DemoSvc");
+        Assert.Equal("DemoSvc，停止，Manual，" + svc, PX_Cpt_Svc.SelectInfoByName("DemoSvc"));
+        Assert.Equal("ok", PX_Cpt_Svc.Uninstall(svc));
+        Assert.False(PX_Cpt_Svc.IsExist("DemoSvc"));
+        Assert.Equal("", PX_Cpt_Svc.SelectInfoByName("DemoSvc"));
+        Assert.Throws<InvalidOperationException>(() => PX_Cpt_Svc.Start("DemoSvc"));
+    }
+
+    [Fact]
+    public void ByCommand() {
+        string dir = StandIns.Use();
+        string svc = dir + "/DemoSvc.exe";
+        File.WriteAllText(svc, "");
+        // InstallUtil.exe is looked for beside the service file.
+        File.Copy(StandIns.Stubs + "/bin/InstallUtil.exe", dir + "/InstallUtil.exe");
+        PX_Cpt_Svc.InstallByCmd(svc);
+        Assert.Equal("DemoSvc，停止，Manual，" + svc, PX_Cpt_Svc.SelectInfoByName("DemoSvc"));
+        PX_Cpt_Svc.StartByCmd("DemoSvc&x");
+        Assert.Equal("DemoSvc，停止，Manual，" + svc, PX_Cpt_Svc.SelectInfoByName("DemoSvc"));
+        PX_Cpt_Svc.StartByCmd("DemoSvc");
+        Assert.Equal("DemoSvc，启动，Manual，" + svc, PX_Cpt_Svc.SelectInfoByName("DemoSvc"));
+        PX_Cpt_Svc.StopByCmd("DemoSvc");
+        Assert.Equal("DemoSvc，停止，Manual，" + svc, PX_Cpt_Svc.SelectInfoByName("DemoSvc"));
+        PX_Cpt_Svc.UninstallByCmd(svc);
+        Assert.False(PX_Cpt_Svc.IsExist("DemoSvc"));
     }
 }
