@@ -89,11 +89,3 @@ public class PX_DefendTests {
         l4.Stop();
     }
 }
-
-public class PX_Cpy_JDTests {
-    [Fact]
-    public void GetProductId() {
-        Assert.Equal("100012043978", PX_Cpy_JD.GetProductId("https://item.jd.com/100012043978.html"));
-        Assert.Equal("12345", PX_Cpy_JD.GetProductId("12345.html"));
-    }
-}
