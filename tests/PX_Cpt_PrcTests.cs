@@ -61,6 +61,15 @@ public class PX_Cpt_PrcTests {
         Assert.Contains("demo                             daily      /bin/echo hi", PX_Cpt_Prc.RunSchtasks("/query"));
         Assert.Contains("SUCCESS", PX_Cpt_Prc.RunSchtasks("/delete /tn demo /f"));
         Assert.Contains("ERROR", PX_Cpt_Prc.RunSchtasks("/delete /tn demo /f"));
+        // Where schtasks.exe can't be started at all, the exception's message comes back.
+        string path = Environment.GetEnvironmentVariable("PATH");
+        Environment.SetEnvironmentVariable("PATH", dir);
+        try {
+            Assert.NotEqual("", PX_Cpt_Prc.RunSchtasks("/query"));
+        }
+        finally {
+            Environment.SetEnvironmentVariable("PATH", path);
+        }
     }
 
     [Fact]
