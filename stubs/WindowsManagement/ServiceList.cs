@@ -8,14 +8,14 @@ using System.Linq;
 
 namespace WindowsManagement {
     internal static class ServiceList {
-        static string File_ {
+        static string ListFile {
             get { return Environment.GetEnvironmentVariable("WIN_SERVICES") ?? Path.Combine(Path.GetTempPath(), "win-services.txt"); }
         }
 
         internal static List<string[]> Read() {
-            if (!File.Exists(File_))
+            if (!File.Exists(ListFile))
                 return new List<string[]>();
-            return File.ReadAllLines(File_).Where(l => l != "").Select(l => l.Split('\t')).ToList();
+            return File.ReadAllLines(ListFile).Where(l => l != "").Select(l => l.Split('\t')).ToList();
         }
 
         internal static string[] Find(string name) {
@@ -23,7 +23,7 @@ namespace WindowsManagement {
         }
 
         internal static void Write(IEnumerable<string[]> services) {
-            File.WriteAllLines(File_, services.Select(s => string.Join("\t", s)));
+            File.WriteAllLines(ListFile, services.Select(s => string.Join("\t", s)));
         }
 
         internal static void SetState(string name, string state) {
