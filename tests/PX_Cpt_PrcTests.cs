@@ -86,7 +86,7 @@ public class PX_Cpt_PrcTests {
         string record = Path.Combine(Path.GetTempPath(), "mstsc.txt");
         File.Delete(record);
         PX_Cpt_Prc.RunRdc("10.0.0.5");
-        for (int i = 0; i < 50 && !File.Exists(record); i++)
+        for (int i = 0; i < 50 && !(File.Exists(record) && new FileInfo(record).Length > 0); i++)
             Thread.Sleep(100);
         Assert.Equal("10.0.0.5\n", File.ReadAllText(record));
     }

@@ -26,6 +26,7 @@ public class PX_Cpy_JDTests {
         finally {
             Environment.SetEnvironmentVariable("http_proxy", proxy);
             server.Kill();
+            server.WaitForExit();
         }
     }
 }
@@ -47,6 +48,7 @@ public class PX_Net_EmailTests {
         }
         finally {
             server.Kill();
+            server.WaitForExit();
         }
         string printed = server.StandardOutput.ReadToEnd();
         Assert.Equal(2, Regex.Matches(printed, "MESSAGE FOLLOWS").Count);
