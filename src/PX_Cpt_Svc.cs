@@ -120,13 +120,13 @@ namespace CS {
             // InstallUtil.exe is expected beside the service file. Output and exit code are
             // discarded.
             string exe = dir + "\\InstallUtil.exe";
-            string args = svcPath;
+            string args = "\"" + svcPath + "\"";
             PX_Cpt_Prc.Run(exe, args);
         }
         public static void UninstallByCmd(string svcPath) {
             string dir = Path.GetDirectoryName(svcPath);
             string exe = dir + "\\InstallUtil.exe";
-            string args = svcPath + " /u";
+            string args = "\"" + svcPath + "\" /u";
             PX_Cpt_Prc.Run(exe, args);
         }
         public static void StartByCmd(string svcName) {

@@ -128,7 +128,8 @@ public class PX_Cpt_SvcTests {
 
     [Fact]
     public void ByCommand() {
-        string dir = StandIns.Use();
+        // A folder with a space in its name, as Program Files.
+        string dir = Directory.CreateDirectory(StandIns.Use() + "/Program Files").FullName;
         string svc = dir + "/DemoSvc.exe";
         File.WriteAllText(svc, "");
         // InstallUtil.exe is looked for beside the service file.
