@@ -120,7 +120,7 @@ namespace CS {
         public static void RunRdc(string ip) {
             Process o = new Process();
             o.StartInfo.FileName = Environment.ExpandEnvironmentVariables(@"%SystemRoot%\system32\mstsc.exe");
-            o.StartInfo.Arguments = "/v: " + ip;
+            o.StartInfo.Arguments = "/v:" + ip;
             o.Start();
         }
         public static string RunCmd(string args) {
