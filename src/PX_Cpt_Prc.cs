@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.IO;
 using System.Management;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Data;
 
 namespace CS {
@@ -109,11 +110,12 @@ namespace CS {
             o.StartInfo.RedirectStandardError = true;
             o.StartInfo.RedirectStandardOutput = true;
             o.Start();
+            // Output is read before the wait, stderr on another thread, so that no full pipe
+            // blocks the child. Stdout comes first, then stderr, and the exit code is not returned.
+            Task<string> err = o.StandardError.ReadToEndAsync();
+            string result = o.StandardOutput.ReadToEnd() + err.Result;
             o.WaitForExit();
             int exitCode = o.ExitCode;
-            // Output is read only after exit, stdout first and then stderr, and the exit code is
-            // not returned.
-            string result = o.StandardOutput.ReadToEnd() + o.StandardError.ReadToEnd();
             o.Close();
             return result;
         }
@@ -142,14 +144,16 @@ namespace CS {
             using (Process p = new Process()) {
                 p.StartInfo = info;
                 p.Start();
-                // Blocks until both streams close. Stdout is read fully before stderr.
-                string result = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
+                // Blocks until both streams close. Stderr is read on another thread, so that neither
+                // pipe fills while the other is read; stdout comes first in the result.
+                Task<string> err = p.StandardError.ReadToEndAsync();
+                string result = p.StandardOutput.ReadToEnd() + err.Result;
                 return result;
             }
         }
         /// <summary>
-        /// Commands go in through stdin, one per line. The trailing "exit" ends the session so
-        /// ReadToEnd can return.
+        /// Commands go in through stdin, one per line. The trailing "exit" and the close of stdin
+        /// end the session so ReadToEnd can return.
         /// </summary>
         public static string RunPws(params string[] cmds) {
             Process proc = new Process();
@@ -168,7 +172,9 @@ namespace CS {
             sIn.WriteLine("cmd -argumentlist '/c'");
 
             sIn.WriteLine("exit");
-            string str = proc.StandardOutput.ReadToEnd() + proc.StandardError.ReadToEnd();
+            sIn.Close();
+            Task<string> err = proc.StandardError.ReadToEndAsync();
+            string str = proc.StandardOutput.ReadToEnd() + err.Result;
             proc.WaitForExit();
             return str;
         }
@@ -184,7 +190,8 @@ namespace CS {
                 using (Process p = new Process()) {
                     p.StartInfo = info;
                     p.Start();
-                    string result = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
+                    Task<string> err = p.StandardError.ReadToEndAsync();
+                    string result = p.StandardOutput.ReadToEnd() + err.Result;
                     return result;
                 }
             }

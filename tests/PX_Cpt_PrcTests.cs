@@ -3,6 +3,7 @@ using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using CS;
 using Xunit;
@@ -53,6 +54,10 @@ public class PX_Cpt_PrcTests {
     public void RunCmdAndRunSchtasks() {
         string dir = StandIns.Use();
         Assert.Equal("a b\n", PX_Cpt_Prc.Run("/bin/echo", "a b"));
+        // More output than a pipe holds comes back whole.
+        Task<string> big = Task.Run(() => PX_Cpt_Prc.Run("/usr/bin/seq", "100000"));
+        Assert.True(big.Wait(10000));
+        Assert.Equal(588895, big.Result.Length);
         Assert.Equal("hi\n", PX_Cpt_Prc.RunCmd("/c echo hi"));
         Assert.Equal(dir + "\n", PX_Cpt_Prc.RunCmd("/c pwd", dir));
         Assert.Contains("No such file", PX_Cpt_Prc.RunCmd("/c ls /nonexistent"));
