@@ -20,6 +20,7 @@ namespace CS
         public string pwd;
         public bool ssl;
         public string toEmails;
+        private static object smtpLock = new object();
 
         /// <summary>
         /// The object parameter fits thread-start and thread-pool callbacks. Anything but
@@ -95,9 +96,13 @@ namespace CS
                 mail.Fields.Add("http://schemas.microsoft.com/cdo/configuration/smtpserverport", o2.port);
                 // CDO expects "true" or "false" in lower case.
                 mail.Fields.Add("http://schemas.microsoft.com/cdo/configuration/smtpusessl", o2.ssl.ToString().ToLower());
-                // SmtpServer is static, so it applies to every caller in the process.
-                System.Web.Mail.SmtpMail.SmtpServer = o2.server;
-                System.Web.Mail.SmtpMail.Send(mail);
+                // SmtpServer is static, so it applies to every caller in the process: it is set and
+                // used under one lock.
+                lock (smtpLock)
+                {
+                    System.Web.Mail.SmtpMail.SmtpServer = o2.server;
+                    System.Web.Mail.SmtpMail.Send(mail);
+                }
                 return "ok";
             }
             catch (Exception ex)

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using CS;
 using Xunit;
 
@@ -42,9 +43,13 @@ public class PX_Net_EmailTests {
             title = "标题", body = "<b>正文</b>", attachs = new[] { attach }, server = "127.0.0.1", port = port,
             name = "我", account = "me@x.test", pwd = "pwd", ssl = false, toEmails = "a@x.test;;b@x.test;"
         };
+        // Sent at the same time to a server where nothing listens, which fails alone.
+        PX_Net_Email none = new PX_Net_Email { title = "t", body = "b", server = "127.0.0.2", port = port, account = "me@x.test", pwd = "pwd", toEmails = "c@x.test" };
         try {
             Assert.Equal("ok", PX_Net_Email.Send(mail));
+            Task<string> toNone = Task.Run(() => PX_Net_Email.Send2(none));
             Assert.Equal("ok", PX_Net_Email.Send2(mail));
+            Assert.StartsWith("ex:", toNone.Result);
         }
         finally {
             server.Kill();
