@@ -37,15 +37,19 @@ namespace CS {
             }
             long all = 0;
             foreach (KeyValuePair<string, long> kv in flowDtr) {
+                // Each entry is taken out as it is reported, so flow appended meanwhile is kept for
+                // the next call.
+                long flow;
+                if (!flowDtr.TryRemove(kv.Key, out flow))
+                    continue;
                 DataRow dr = dt.NewRow();
                 dr["acc"] = kv.Key;
-                dr["flow"] = kv.Value;
-                all += kv.Value;
+                dr["flow"] = flow;
+                all += flow;
                 dt.Rows.Add(dr);
             }
             // Draining the dictionary makes each call report only flow since the previous call.
             // For example, a=100 and b=50 give two rows and TableName "150".
-            flowDtr.Clear();
             dt.TableName = all.ToString();
             return dt;
         }
