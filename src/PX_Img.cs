@@ -152,6 +152,7 @@ namespace CS
             Graphics graphics = Graphics.FromImage(outImage);
             graphics.DrawImage(img1Bitmap, 0, 0, img1.Width, img1.Height);
             graphics.DrawImage(img2Bitmap, x, y, img2.Width, img2.Height);
+            graphics.Dispose();
             img1Bitmap.Dispose();
             img2Bitmap.Dispose();
             return outImage;
