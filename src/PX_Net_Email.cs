@@ -30,9 +30,9 @@ namespace CS
         public static string Send(object o)
         {
             PX_Net_Email o2 = (PX_Net_Email)o;
+            MailMessage mm = new MailMessage();
             try
             {
-                MailMessage mm = new MailMessage();
                 mm.Subject = o2.title;
                 mm.SubjectEncoding = Encoding.UTF8;
                 mm.Body = o2.body;
@@ -58,21 +58,25 @@ namespace CS
                         mm.To.Add(email);
                     }
                 }
-                SmtpClient smtp = new SmtpClient
+                using (SmtpClient smtp = new SmtpClient
                 {
                     Timeout = 60 * 1000,
                     Credentials = new NetworkCredential(o2.account, o2.pwd),
                     Port = o2.port,
                     Host = o2.server,
                     EnableSsl = o2.ssl
-                };
-                smtp.Send(mm);
-                mm.Dispose();
+                })
+                    smtp.Send(mm);
                 return "ok";
             }
             catch (Exception ex)
             {
                 return "ex:" + ex.Message;
+            }
+            finally
+            {
+                // The message and its attachment files are released whether it was sent or not.
+                mm.Dispose();
             }
         }
 
