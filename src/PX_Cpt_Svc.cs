@@ -29,8 +29,14 @@ namespace CS {
                     ins.Path = svcPath;
                     IDictionary dic = new Hashtable();
                     // Commit runs only if Install did not throw, and both share the same state
-                    // dictionary.
-                    ins.Install(dic);
+                    // dictionary. A failed Install is rolled back before its message is returned.
+                    try {
+                        ins.Install(dic);
+                    }
+                    catch {
+                        ins.Rollback(dic);
+                        throw;
+                    }
                     ins.Commit(dic);
                 }
                 return "ok";

@@ -31,6 +31,10 @@ namespace System.Configuration.Install {
         public void Commit(IDictionary savedState) {
         }
 
+        // Install here writes the service in one step or not at all, so nothing is left to roll back.
+        public void Rollback(IDictionary savedState) {
+        }
+
         public void Uninstall(IDictionary savedState) {
             string name = Name;
             ServiceList.Write(ServiceList.Read().Where(s => !string.Equals(s[0], name, StringComparison.OrdinalIgnoreCase)));
