@@ -77,10 +77,12 @@ namespace CS {
                     svc.Stop();
         }
         public static ManagementObject SelectByName(string svcName) {
-            ManagementObjectSearcher mos = new ManagementObjectSearcher("select * from Win32_Service");
-            foreach (ManagementObject mo in mos.Get())
-                if (mo["Name"].ToString().ToLower() == svcName.ToLower())
-                    return mo;
+            using (ManagementObjectSearcher mos = new ManagementObjectSearcher("select * from Win32_Service"))
+            using (ManagementObjectCollection moc = mos.Get()) {
+                foreach (ManagementObject mo in moc)
+                    if (mo["Name"].ToString().ToLower() == svcName.ToLower())
+                        return mo;
+            }
             return null;
         }
         /// <summary>
