@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.ServiceProcess;
-using System.ServiceProcess;
 using System.Configuration.Install;
 using System.Management;
 using System.IO;

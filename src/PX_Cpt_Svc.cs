@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using System.ServiceProcess;
-using System.ServiceProcess;
-using System.Collections;
 using System.Configuration.Install;
 using System.Management;
 using System.IO;
