@@ -115,7 +115,6 @@ namespace CS {
             Task<string> err = o.StandardError.ReadToEndAsync();
             string result = o.StandardOutput.ReadToEnd() + err.Result;
             o.WaitForExit();
-            int exitCode = o.ExitCode;
             o.Close();
             return result;
         }
