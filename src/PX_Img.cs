@@ -131,8 +131,8 @@ namespace CS
             // Null when no JPEG encoder is installed.
             ImageCodecInfo eninfo = GetEncoderInfo("image/jpeg");
             EncoderParameters ep = new EncoderParameters(2);
-            ep.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, (long)quality);
-            ep.Param[1] = new EncoderParameter(System.Drawing.Imaging.Encoder.Compression, (long)4);
+            ep.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, quality);
+            ep.Param[1] = new EncoderParameter(System.Drawing.Imaging.Encoder.Compression, (long)EncoderValue.CompressionCCITT4);
             b.Save(ms, eninfo, ep);
             b.Dispose();
             // An image loaded from a stream needs that stream kept open for its lifetime, so ms is
