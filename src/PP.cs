@@ -181,7 +181,7 @@ namespace CS
                 sender.ToString().Split('.')[4] == "LinkButton")
             {
                 string cmd = (sender.ToString().Split('.')[4] == "Button") ?
-                    ((Button)sender).CommandArgument.ToString() : ((LinkButton)sender).CommandArgument.ToString();
+                    ((Button)sender).CommandArgument : ((LinkButton)sender).CommandArgument;
 
                 switch (cmd)
                 {
@@ -245,7 +245,7 @@ namespace CS
                 sender.ToString().Split('.')[4] == "LinkButton")
             {
                 string cmd = (sender.ToString().Split('.')[4] == "Button") ?
-                    ((Button)sender).CommandArgument.ToString() : ((LinkButton)sender).CommandArgument.ToString();
+                    ((Button)sender).CommandArgument : ((LinkButton)sender).CommandArgument;
 
                 switch (cmd)
                 {
