@@ -96,7 +96,7 @@ namespace CS
 
             for (int i = 0; i < dt.Rows.Count; i++)
             {
-                dt.Rows[i]["num"] = (i + 1).ToString();
+                dt.Rows[i]["num"] = i + 1;
             }
             return dt;
         }
