@@ -110,10 +110,9 @@ namespace CS {
             o.StartInfo.RedirectStandardError = true;
             o.StartInfo.RedirectStandardOutput = true;
             o.Start();
-            // Output is read before the wait, stderr on another thread, so that no full pipe
-            // blocks the child. Stdout comes first, then stderr, and the exit code is not returned.
-            Task<string> err = o.StandardError.ReadToEndAsync();
-            string result = o.StandardOutput.ReadToEnd() + err.Result;
+            // Output is read before the wait, so that no full pipe blocks the child. The exit code is
+            // not returned.
+            string result = ReadOutput(o);
             o.WaitForExit();
             o.Close();
             return result;
@@ -143,10 +142,8 @@ namespace CS {
             using (Process p = new Process()) {
                 p.StartInfo = info;
                 p.Start();
-                // Blocks until both streams close. Stderr is read on another thread, so that neither
-                // pipe fills while the other is read; stdout comes first in the result.
-                Task<string> err = p.StandardError.ReadToEndAsync();
-                string result = p.StandardOutput.ReadToEnd() + err.Result;
+                // Blocks until both streams close.
+                string result = ReadOutput(p);
                 return result;
             }
         }
@@ -172,8 +169,7 @@ namespace CS {
 
             sIn.WriteLine("exit");
             sIn.Close();
-            Task<string> err = proc.StandardError.ReadToEndAsync();
-            string str = proc.StandardOutput.ReadToEnd() + err.Result;
+            string str = ReadOutput(proc);
             proc.WaitForExit();
             return str;
         }
@@ -189,14 +185,22 @@ namespace CS {
                 using (Process p = new Process()) {
                     p.StartInfo = info;
                     p.Start();
-                    Task<string> err = p.StandardError.ReadToEndAsync();
-                    string result = p.StandardOutput.ReadToEnd() + err.Result;
+                    string result = ReadOutput(p);
                     return result;
                 }
             }
             catch (Exception ex) {
                 return ex.Message;
             }
+        }
+
+        /// <summary>
+        /// Stdout, then stderr, read to their ends. Stderr is read on another thread, so that neither
+        /// pipe fills and blocks the child while the other is read.
+        /// </summary>
+        private static string ReadOutput(Process p) {
+            Task<string> err = p.StandardError.ReadToEndAsync();
+            return p.StandardOutput.ReadToEnd() + err.Result;
         }
 
 
